@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
-using Dymbrary.Extensions;
+using Norbezo.Extensions;
 using System.IO;
 using System.Security;
 using System.Xml.Linq;
-using Dymbrary.Models;
+using Norbezo.Models;
 using Bellabex.LicenseCheck;
 using Bellabex.LicenseCheck.Rights;
 using Launcher.Core.Helpers;
@@ -187,8 +187,8 @@ namespace Launcher.DataManager
                 // Setting initial values
                 GlobalSettings.Instance.Password = "a".ToSecureString().ToByteArray();
                 GlobalSettings.Instance.IdleTimer = 90;
-                GlobalSettings.Instance.AvailableLanguages.Add(ELanguage.English);
-                GlobalSettings.Instance.CurrentLanguage = ELanguage.English;
+                GlobalSettings.Instance.AvailableLanguages.Add(ELanguage.EN);
+                GlobalSettings.Instance.CurrentLanguage = ELanguage.EN;
                 WriteGlobablSettings();
                 CategoryViewModels = categoriesViewModel;
                 return;
@@ -322,7 +322,7 @@ namespace Launcher.DataManager
                 bool isBellabex;
                 if (cat.Attribute(IsBellabexTag) != null && bool.TryParse(cat.Attribute(IsBellabexTag).Value, out isBellabex))
                 {
-                    cvm.Model.IsBellabex = isBellabex;
+                    cvm.Model.IsDymension = isBellabex;
                 }
                 cvm.GetLocalizedName(cat);
                 categoriesViewModel.Add(cvm);
@@ -368,7 +368,7 @@ namespace Launcher.DataManager
 
             bool isCategoryBellabex;
             GetXmlTagValue(xElement, IsBellabexTag, out isCategoryBellabex);
-            currentApplicationModel.IsBellabex = isCategoryBellabex;
+            currentApplicationModel.IsDymension = isCategoryBellabex;
 
             currentApplicationModel.IsOmnitapps = GetSettingValue(xElement, IsOmnitappsTag, false);
 
@@ -548,14 +548,14 @@ namespace Launcher.DataManager
                         GlobalSettings.Instance.AvailableLanguages.Add(LanguageUtils.GetLanguage(Utils.DecryptString(loadSettings.Descendants(AvailableLanguagesTag).Descendants().ElementAt(i).Value, "=")));
                         if (loadSettings.Descendants(AvailableLanguagesTag).Descendants().ElementAt(i).HasAttributes)
                         {
-                            GlobalSettings.Instance.CurrentLanguage = LanguageUtils.GetLanguage(Utils.DecryptString(loadSettings.Descendants(AvailableLanguagesTag).Descendants().ElementAt(i).Attribute(DefaultLanguageTag).Value, "="));
+                            GlobalSettings.Instance.CurrentLanguage = LanguageUtils.GetLanguage(Utils.DecryptString(loadSettings.Descendants(AvailableLanguagesTag).Descendants().ElementAt(i).Value, "="));
                         }
                     }
 
                     if (GlobalSettings.Instance.AvailableLanguages.Count == 0)
                     {
-                        GlobalSettings.Instance.AvailableLanguages.Add(ELanguage.English);
-                        GlobalSettings.Instance.CurrentLanguage = ELanguage.English;
+                        GlobalSettings.Instance.AvailableLanguages.Add(ELanguage.EN);
+                        GlobalSettings.Instance.CurrentLanguage = ELanguage.EN;
                     }
                 }
                 else
@@ -565,8 +565,8 @@ namespace Launcher.DataManager
                     GlobalSettings.Instance.IdleTimer = 90;
 
                     //Default language
-                    GlobalSettings.Instance.AvailableLanguages.Add(ELanguage.English);
-                    GlobalSettings.Instance.CurrentLanguage = ELanguage.English;
+                    GlobalSettings.Instance.AvailableLanguages.Add(ELanguage.EN);
+                    GlobalSettings.Instance.CurrentLanguage = ELanguage.EN;
                     WriteGlobablSettings();
                 }
             }
@@ -619,24 +619,24 @@ namespace Launcher.DataManager
             {
                 var xDescElement = new XElement(DescriptionTag);
 
-                if (applicationModel.LocalizedDescription.ContainsKey(ELanguage.English) && applicationModel.LocalizedDescription[ELanguage.English] != null)
+                if (applicationModel.LocalizedDescription.ContainsKey(ELanguage.EN) && applicationModel.LocalizedDescription[ELanguage.EN] != null)
                 {
-                    xDescElement.Add(new XElement(ELanguage.English.ToString(), Utils.Encrypt(applicationModel.LocalizedDescription[ELanguage.English], "=")));
+                    xDescElement.Add(new XElement(ELanguage.EN.ToString(), Utils.Encrypt(applicationModel.LocalizedDescription[ELanguage.EN], "=")));
                 }
 
-                if (applicationModel.LocalizedDescription.ContainsKey(ELanguage.German) && applicationModel.LocalizedDescription[ELanguage.German] != null)
+                if (applicationModel.LocalizedDescription.ContainsKey(ELanguage.DE) && applicationModel.LocalizedDescription[ELanguage.DE] != null)
                 {
-                    xDescElement.Add(new XElement(ELanguage.German.ToString(), Utils.Encrypt(applicationModel.LocalizedDescription[ELanguage.German], "=")));
+                    xDescElement.Add(new XElement(ELanguage.DE.ToString(), Utils.Encrypt(applicationModel.LocalizedDescription[ELanguage.DE], "=")));
                 }
 
-                if (applicationModel.LocalizedDescription.ContainsKey(ELanguage.French) && applicationModel.LocalizedDescription[ELanguage.French] != null)
+                if (applicationModel.LocalizedDescription.ContainsKey(ELanguage.FR) && applicationModel.LocalizedDescription[ELanguage.FR] != null)
                 {
-                    xDescElement.Add(new XElement(ELanguage.French.ToString(), Utils.Encrypt(applicationModel.LocalizedDescription[ELanguage.French], "=")));
+                    xDescElement.Add(new XElement(ELanguage.FR.ToString(), Utils.Encrypt(applicationModel.LocalizedDescription[ELanguage.FR], "=")));
                 }
 
-                if (applicationModel.LocalizedDescription.ContainsKey(ELanguage.Italian) && applicationModel.LocalizedDescription[ELanguage.Italian] != null)
+                if (applicationModel.LocalizedDescription.ContainsKey(ELanguage.ES) && applicationModel.LocalizedDescription[ELanguage.ES] != null)
                 {
-                    xDescElement.Add(new XElement(ELanguage.Italian.ToString(), Utils.Encrypt(applicationModel.LocalizedDescription[ELanguage.Italian], "=")));
+                    xDescElement.Add(new XElement(ELanguage.ES.ToString(), Utils.Encrypt(applicationModel.LocalizedDescription[ELanguage.ES], "=")));
                 }
 
                 xElement.Add(xDescElement);
@@ -646,31 +646,31 @@ namespace Launcher.DataManager
             {
                 var xNameElement = new XElement(NameTag);
 
-                if (applicationModel.LocalizedName.ContainsKey(ELanguage.English) && applicationModel.LocalizedName[ELanguage.English] != null)
+                if (applicationModel.LocalizedName.ContainsKey(ELanguage.EN) && applicationModel.LocalizedName[ELanguage.EN] != null)
                 {
-                    xNameElement.Add(new XElement(ELanguage.English.ToString(), Utils.Encrypt(applicationModel.LocalizedName[ELanguage.English], "=")));
+                    xNameElement.Add(new XElement(ELanguage.EN.ToString(), Utils.Encrypt(applicationModel.LocalizedName[ELanguage.EN], "=")));
                 }
 
-                if (applicationModel.LocalizedName.ContainsKey(ELanguage.German) && applicationModel.LocalizedName[ELanguage.German] != null)
+                if (applicationModel.LocalizedName.ContainsKey(ELanguage.DE) && applicationModel.LocalizedName[ELanguage.DE] != null)
                 {
-                    xNameElement.Add(new XElement(ELanguage.German.ToString(), Utils.Encrypt(applicationModel.LocalizedName[ELanguage.German], "=")));
+                    xNameElement.Add(new XElement(ELanguage.DE.ToString(), Utils.Encrypt(applicationModel.LocalizedName[ELanguage.DE], "=")));
                 }
 
-                if (applicationModel.LocalizedName.ContainsKey(ELanguage.French) && applicationModel.LocalizedName[ELanguage.French] != null)
+                if (applicationModel.LocalizedName.ContainsKey(ELanguage.FR) && applicationModel.LocalizedName[ELanguage.FR] != null)
                 {
-                    xNameElement.Add(new XElement(ELanguage.French.ToString(), Utils.Encrypt(applicationModel.LocalizedName[ELanguage.French], "=")));
+                    xNameElement.Add(new XElement(ELanguage.FR.ToString(), Utils.Encrypt(applicationModel.LocalizedName[ELanguage.FR], "=")));
                 }
 
-                if (applicationModel.LocalizedName.ContainsKey(ELanguage.Italian) && applicationModel.LocalizedName[ELanguage.Italian] != null)
+                if (applicationModel.LocalizedName.ContainsKey(ELanguage.ES) && applicationModel.LocalizedName[ELanguage.ES] != null)
                 {
-                    xNameElement.Add(new XElement(ELanguage.Italian.ToString(), Utils.Encrypt(applicationModel.LocalizedName[ELanguage.Italian], "=")));
+                    xNameElement.Add(new XElement(ELanguage.ES.ToString(), Utils.Encrypt(applicationModel.LocalizedName[ELanguage.ES], "=")));
                 }
 
                 xElement.Add(xNameElement);
             }
             #endregion
 
-            if (applicationModel.IsBellabex)
+            if (applicationModel.IsDymension)
             {
                 xElement.Add(new XElement(IsBellabexTag));
             }
@@ -818,11 +818,11 @@ namespace Launcher.DataManager
             foreach (var categoryViewModel in CategoryViewModels.Where(c => c.Applications.Any()))
             {
                 var catElement = new XElement(CategoryIdTag);
-                AddLocalizedName(categoryViewModel, ELanguage.English, catElement);
-                AddLocalizedName(categoryViewModel, ELanguage.German, catElement);
-                AddLocalizedName(categoryViewModel, ELanguage.French, catElement);
-                AddLocalizedName(categoryViewModel, ELanguage.Italian, catElement);
-                catElement.Add(new XAttribute("Value", categoryViewModel.Model.CategoryId), new XAttribute(OrderAppTag, categoryViewModel.Model.Order), new XAttribute(IsBellabexTag, categoryViewModel.Model.IsBellabex));
+                AddLocalizedName(categoryViewModel, ELanguage.EN, catElement);
+                AddLocalizedName(categoryViewModel, ELanguage.DE, catElement);
+                AddLocalizedName(categoryViewModel, ELanguage.FR, catElement);
+                AddLocalizedName(categoryViewModel, ELanguage.ES, catElement);
+                catElement.Add(new XAttribute("Value", categoryViewModel.Model.CategoryId), new XAttribute(OrderAppTag, categoryViewModel.Model.Order), new XAttribute(IsBellabexTag, categoryViewModel.Model.IsDymension));
                 root.Add(catElement);
             }
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using Dymbrary.Localization;
-using Dymbrary.Models;
-using Dymbrary.Security;
-using Dymbrary.ViewModels;
-using Launcher.Mef.Providers;
+using Norbezo.Localization;
+using Norbezo.Models;
+using Norbezo.ViewModels;
 using Launcher.Models;
 using Launcher.Properties;
 

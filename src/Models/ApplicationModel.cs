@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using Dymbrary.Localization;
-using Dymbrary.Models;
+using Norbezo.Localization;
+using Norbezo.Models;
 using Launcher.DataManager;
 using Launcher.Properties;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using Dymbrary.Localization;
-using Dymbrary.Models;
+using Norbezo.Localization;
+using Norbezo.Models;
 using Launcher.DataManager;
 using Launcher.Properties;
 

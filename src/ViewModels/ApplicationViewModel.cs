@@ -1,9 +1,8 @@
 using System;
 using System.IO;
 using System.Windows.Input;
-using Dymbrary.Helpers;
-using Dymbrary.Models;
-using Dymbrary.ViewModels;
+using Norbezo.Models;
+using Norbezo.ViewModels;
 using Launcher.DataManager;
 using Launcher.Events;
 using Launcher.Models;

@@ -13,7 +13,6 @@ using Norbezo.Models;
 using Norbezo.Utils;
 using Launcher.DataManager;
 using Launcher.Models;
-using Launcher.Utils;
 using Launcher.ViewModels;
 using Launcher.Core;
 using Launcher.ViewModels.MainScreens;

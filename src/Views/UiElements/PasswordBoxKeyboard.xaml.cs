@@ -4,10 +4,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using Dymbrary.AttachedProperties;
-using Dymbrary.VirtualKeyboard;
-using Dymbrary.VirtualKeyboard.Event;
-using Dymbrary.VirtualKeyboard.ViewModel;
+using Norbezo.AttachedProperties;
+using Norbezo.VirtualKeyboard;
+using Norbezo.VirtualKeyboard.Event;
+using Norbezo.VirtualKeyboard.ViewModel;
 
 using Launcher.Events;
 
@@ -126,25 +126,25 @@ namespace Launcher.Views.UiElements
                             PasswordBox.RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Return) {RoutedEvent = Keyboard.KeyUpEvent});
                         }
                         break;
-                    case ESpecialKey.SwitchKeyboard:
+                    case ESpecialKey.Hide:
                         // Stops this field from receiving keys until it gains focus again.
                         App.VirtualKeyBoardViewModel.OnVirtualKeyboardEvent -= ViewModelOnOnVirtualKeyboardEvent;
                         return;
-                    case ESpecialKey.Backspace:
+                    case ESpecialKey.BackSpace:
                         if (source != null)
                         {
                             PasswordBox.RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Back) {RoutedEvent = Keyboard.KeyDownEvent});
                             PasswordBox.RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Back) {RoutedEvent = Keyboard.KeyUpEvent});
                         }
                         return;
-                    case ESpecialKey.Left:
+                    case ESpecialKey.DirL:
                         if (source != null)
                         {
                             PasswordBox.RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Left) {RoutedEvent = Keyboard.KeyDownEvent});
                             PasswordBox.RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Left) {RoutedEvent = Keyboard.KeyUpEvent});
                         }
                         return;
-                    case ESpecialKey.Right:
+                    case ESpecialKey.DirR:
                         if (source != null)
                         {
                             PasswordBox.RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Right) { RoutedEvent = Keyboard.KeyDownEvent });

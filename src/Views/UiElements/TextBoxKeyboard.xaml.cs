@@ -56,7 +56,7 @@ namespace Launcher.Views.UiElements
         }
 
 
-        private void ViewModelOnOnVirtualKeyboardEvent(object sender, Dymbrary.VirtualKeyboard.Event.IVirtualKeyboardEvent virtualkeyboardevent)
+        private void ViewModelOnOnVirtualKeyboardEvent(object sender, Norbezo.VirtualKeyboard.Event.IVirtualKeyboardEvent virtualkeyboardevent)
         {
             string value = string.Empty;
             if (!virtualkeyboardevent.IsCommandKey)
@@ -65,15 +65,15 @@ namespace Launcher.Views.UiElements
             }
             else
             {
-                var specialKey = Dymbrary.VirtualKeyboard.KeyHelper.GetSpecialKey(virtualkeyboardevent);
+                var specialKey = Norbezo.VirtualKeyboard.KeyHelper.GetSpecialKey(virtualkeyboardevent);
                 var source = PresentationSource.FromVisual(TextBox);
                 switch (specialKey)
                 {
-                    case Dymbrary.VirtualKeyboard.Event.ESpecialKey.Shift:
-                    case Dymbrary.VirtualKeyboard.Event.ESpecialKey.Capslock:
+                    case Norbezo.VirtualKeyboard.Event.ESpecialKey.Shift:
+                    case Norbezo.VirtualKeyboard.Event.ESpecialKey.Capslock:
                         // Shift and Capslock fall through with an empty value.
                         break;
-                    case Dymbrary.VirtualKeyboard.Event.ESpecialKey.Enter:
+                    case Norbezo.VirtualKeyboard.Event.ESpecialKey.Enter:
                         if (source != null)
                         {
                             // A down and an up event are raised as a pair so handlers of either
@@ -83,26 +83,26 @@ namespace Launcher.Views.UiElements
                             RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Return) { RoutedEvent = Keyboard.KeyUpEvent });
                         }
                         break;
-                    case Dymbrary.VirtualKeyboard.Event.ESpecialKey.Hide:
+                    case Norbezo.VirtualKeyboard.Event.ESpecialKey.Hide:
                         // Hide detaches this box from the keyboard without waiting for focus loss;
                         // input resumes only after the box gets focus again.
                         App.VirtualKeyBoardViewModel.OnVirtualKeyboardEvent -= ViewModelOnOnVirtualKeyboardEvent;
                         return;
-                    case Dymbrary.VirtualKeyboard.Event.ESpecialKey.BackSpace:
+                    case Norbezo.VirtualKeyboard.Event.ESpecialKey.BackSpace:
                         if (source != null)
                         {
                             RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Back) { RoutedEvent = Keyboard.KeyDownEvent });
                             RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Back) { RoutedEvent = Keyboard.KeyUpEvent });
                         }
                         return;
-                    case Dymbrary.VirtualKeyboard.Event.ESpecialKey.DirL:
+                    case Norbezo.VirtualKeyboard.Event.ESpecialKey.DirL:
                         if (source != null)
                         {
                             RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Left) { RoutedEvent = Keyboard.KeyDownEvent });
                             RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Left) { RoutedEvent = Keyboard.KeyUpEvent });
                         }
                         return;
-                    case Dymbrary.VirtualKeyboard.Event.ESpecialKey.DirR:
+                    case Norbezo.VirtualKeyboard.Event.ESpecialKey.DirR:
                         if (source != null)
                         {
                             RaiseEvent(new KeyEventArgs(InputManager.Current.PrimaryKeyboardDevice, source, 0, Key.Right) { RoutedEvent = Keyboard.KeyDownEvent });
