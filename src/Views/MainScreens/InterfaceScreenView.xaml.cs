@@ -1,14 +1,24 @@
 namespace Launcher.Views.MainScreens
 {
     using System;
+    using System.Collections.ObjectModel;
+    using System.Collections.Specialized;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media.Imaging;
     using System.Windows.Threading;
+    using Launcher.DataManager;
+    using Norbezo.Models;
     using ViewModels.MainScreens;
 
     public partial class InterfaceScreenView : UserControl, IDisposable
     {
+        // Kept so Dispose unsubscribes from the same collection it subscribed to.
+        private readonly ObservableCollection<ELanguage> _languages = GlobalSettings.Instance.AvailableLanguages;
+        // Kept because the DataContext is already null when Unloaded runs (the view has left the
+        // tree), so Dispose could not reach the view model to unsubscribe otherwise.
+        private InterfaceScreenViewModel _subscribedViewModel;
+
         public InterfaceScreenViewModel ViewModel
         {
             get => (InterfaceScreenViewModel)DataContext;
@@ -18,12 +28,15 @@ namespace Launcher.Views.MainScreens
         public InterfaceScreenView()
         {
             InitializeComponent();
+            _languages.CollectionChanged += OnLanguagesChanged;
+            RefreshFlags();
             // Deferred to Loaded priority, so ViewModel is read after the constructor returns
             // rather than during it.
             Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
             {
-                ViewModel.GetData();
-                ViewModel.ResetPasswordRequested += OnResetPassword;
+                _subscribedViewModel = ViewModel;
+                _subscribedViewModel.GetData();
+                _subscribedViewModel.ResetPasswordRequested += OnResetPassword;
             }));
             this.Unloaded += OnUnloaded;
         }
@@ -33,6 +46,21 @@ namespace Launcher.Views.MainScreens
             OldPasswordBox.ResetPassword();
             NewPasswordBox.ResetPassword();
             RePasswordBox.ResetPassword();
+        }
+
+        private void OnLanguagesChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            RefreshFlags();
+        }
+
+        /// <summary>
+        /// A flag is fully opaque while its language is available, faded otherwise.
+        /// </summary>
+        private void RefreshFlags()
+        {
+            Fr.Opacity = _languages.Contains(ELanguage.FR) ? 1 : 0.3;
+            Gb.Opacity = _languages.Contains(ELanguage.EN) ? 1 : 0.3;
+            Es.Opacity = _languages.Contains(ELanguage.ES) ? 1 : 0.3;
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs routedEventArgs)
@@ -49,6 +77,7 @@ namespace Launcher.Views.MainScreens
                 {
                     // Unhooked first so a later Unloaded does not run this again.
                     this.Unloaded -= OnUnloaded;
+                    _languages.CollectionChanged -= OnLanguagesChanged;
                     if (Logo != null)
                     {
                         var image = Logo.Source as BitmapImage;
@@ -60,11 +89,10 @@ namespace Launcher.Views.MainScreens
                         Logo = null;
                     }
 
-                    if (ViewModel != null)
+                    if (_subscribedViewModel != null)
                     {
-                        // Must run before ViewModel is cleared, because the getter reads
-                        // DataContext and would then return null.
-                        ViewModel.ResetPasswordRequested -= OnResetPassword;
+                        _subscribedViewModel.ResetPasswordRequested -= OnResetPassword;
+                        _subscribedViewModel = null;
                     }
                     ViewModel = null;
                 });

@@ -158,6 +158,10 @@ namespace Launcher.Views.MainScreens
 					break;
 			}
 
+			// The categories stack vertically in Line view and side by side in Grid view.
+			if (Core.Utils.GetChildOfType<StackPanel>(CategoriesList) is StackPanel categoriesPanel)
+				categoriesPanel.Orientation = VisualProperties.Instance.VisualState == EVisualState.Grid ? Orientation.Horizontal : Orientation.Vertical;
+
 			// replace the translate transform in the group renderTransform property
 			var transformGroup = CategoriesList.RenderTransform as TransformGroup;
 			// _translate is a new instance, so it must be put back into slot 0 of the group or the
