@@ -246,7 +246,7 @@ namespace Launcher.ViewModels.MainScreens
                         {
                             result = Launcher.Properties.Resources.PwdDataVal_OldPass;
                         }
-                        if (AskForValidation == true &&
+                        else if (AskForValidation == true &&
                             !PasswordHashing.SequenceEquals(OldPass.ToByteArray(), GlobalSettings.Instance.Password))
                         {
                             result = Launcher.Properties.Resources.Save_ErrorOldPass;
@@ -263,7 +263,7 @@ namespace Launcher.ViewModels.MainScreens
                         {
                             result = Launcher.Properties.Resources.PwdDataVal_ConfPass;
                         }
-                        if (AskForValidation == true && !PasswordHashing.SequenceEquals(NewPass.ToByteArray(), ConfPass.ToByteArray()))
+                        else if (AskForValidation == true && !PasswordHashing.SequenceEquals(NewPass.ToByteArray(), ConfPass.ToByteArray()))
                         {
                             result = Launcher.Properties.Resources.PwdDataVal_ConfPass2;
                         }
