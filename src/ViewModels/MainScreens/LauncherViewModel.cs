@@ -127,6 +127,8 @@ namespace Launcher.ViewModels.MainScreens
                 });
                 CurrentCategory = Categories[0];
             }
+            else
+                CurrentCategory = null;
 
             LauncherLogo = GlobalSettings.Instance.LogoPath;
         }
