@@ -68,9 +68,8 @@ namespace Launcher.ViewModels
                 appPath = root + splitter[2];
             }
 
-            // A missing file ends the call silently with no event raised, so the shell keeps
-            // AppLaunched set.
-            if (!File.Exists(appPath)) return;
+            // When nothing is started, CloseApp tells the shell so it clears AppLaunched.
+            if (!File.Exists(appPath)) { CloseApp(); return; }
            
             var workingDir = Path.GetDirectoryName(appPath);
             var process = new Process
@@ -82,7 +81,7 @@ namespace Launcher.ViewModels
                 }
             };
 
-            if (!File.Exists(process.StartInfo.FileName)) return;
+            if (!File.Exists(process.StartInfo.FileName)) { CloseApp(); return; }
             if (appModel.IsOmnitapps)
             {
                 // An existing "<name> - export" folder is renamed with a leading "z" while the
@@ -112,6 +111,7 @@ namespace Launcher.ViewModels
             catch (Exception e)
             {
                 NLog.LogManager.GetCurrentClassLogger().Debug(e);
+                CloseApp();
             }
         }
 
