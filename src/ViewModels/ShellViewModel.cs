@@ -386,6 +386,7 @@ namespace Launcher.ViewModels
             Console.WriteLine(GC.GetTotalMemory(false) + " Setting Closed" );
             CurrentRegion = LauncherViewModel;
             SettingsVisible = false;
+            StartScreenVisible = false;
         }
         private IRegion _currentRegion;
 
