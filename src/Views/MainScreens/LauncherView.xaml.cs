@@ -75,6 +75,9 @@ namespace Launcher.Views.MainScreens
 				ViewModel.NavigationRequested += OnCategoryNavigationRequested;
 
 				VisualProperties.Instance.VisualStateChanged += OnVisualStateChanged;
+				// Load raised VisualStateChanged before this subscription: a new view starts in the
+				// current mode, as CategoryView does.
+				OnVisualStateChanged(this, VisualProperties.Instance.VisualState);
 
 				if (ViewModel.CurrentCategory != null)
 				{
@@ -82,11 +85,13 @@ namespace Launcher.Views.MainScreens
 					var container = CategoriesList.ItemContainerGenerator.ContainerFromItem(ViewModel.CurrentCategory) as FrameworkElement;
 					if (container == null)
 						return;
-					// The step size comes from the measured row height, and a drag must pass a
-					// quarter of it to preview the neighbour. If the container is not generated
-					// yet, this returns early, leaving _offset at 0 and the arrows unchecked.
-					_offset = container.ActualHeight;
-					_threshold = _offset/4;
+					// In Line view the step size comes from the measured row height, and a drag
+					// must pass a quarter of it to preview the neighbour; Grid keeps its 850.
+					if (VisualProperties.Instance.VisualState != EVisualState.Grid)
+					{
+						_offset = container.ActualHeight;
+						_threshold = _offset/4;
+					}
 					ScrollToIndex(ViewModel.Categories.IndexOf(ViewModel.CurrentCategory));
 				}
 				CheckArrowVisibility();
