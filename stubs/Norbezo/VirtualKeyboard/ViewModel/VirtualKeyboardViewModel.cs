@@ -88,6 +88,11 @@ namespace Norbezo.VirtualKeyboard.ViewModel
                 case ESpecialKey.Space:
                     SendCharacter(" ");
                     break;
+                case ESpecialKey.Hide:
+                    // Detaches the focused box, then hides the keyboard as Escape does.
+                    Raise(new VirtualKeyboardEvent(key));
+                    EscapePressed?.Invoke();
+                    break;
                 default:
                     Raise(new VirtualKeyboardEvent(key));
                     break;
