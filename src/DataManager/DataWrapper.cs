@@ -782,7 +782,9 @@ namespace Launcher.DataManager
 
         public static void DeleteApplication(CategoryViewModel categoryViewModel, ApplicationViewModel applicationViewModel)
         {
-            Directory.Delete(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationViewModel.Model.NameFolder, true);
+            // A program added since the last save has no folder yet.
+            if (Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationViewModel.Model.NameFolder))
+                Directory.Delete(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationViewModel.Model.NameFolder, true);
             categoryViewModel.Applications.Remove(applicationViewModel);
         }
 

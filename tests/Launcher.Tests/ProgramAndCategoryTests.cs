@@ -30,6 +30,24 @@ namespace Launcher.Tests
             Assert.Equal(new[] { "poker" }, ProgramFolders(Assert.Single(DataWrapper.CategoryViewModels)));
         }
 
+        [Fact]
+        public void DeleteApplicationOfCategory_RemovesSavedAndUnsavedPrograms()
+        {
+            var chess = NewProgram("chess", "Chess", "Echecs");
+            var games = NewCategory("games", "Games", "Jeux", chess);
+            Save(games);
+            // Added since the last save, as the settings' add button does: no folder yet.
+            var added = new ApplicationViewModel();
+            added.Model.NameFolder = "20261213120000";
+            games.Applications.Add(added);
+
+            DataWrapper.DeleteApplication(games, added);
+            DataWrapper.DeleteApplication(games, chess);
+
+            Assert.Empty(games.Applications);
+            Assert.False(Directory.Exists(Path.Combine(DataFolder, "chess")));
+        }
+
         [Theory]
         [InlineData("empty name", nameof(Resources.AppSave_ErrorField))]
         [InlineData("no description", nameof(Resources.AppSave_ErrorField))]
