@@ -8,7 +8,8 @@ namespace Launcher.Views.Converters
 {
     /// <summary>
     /// Turns a picture path into an image read through a memory stream, so the file stays free
-    /// for the settings to replace or delete; null when there is no such file.
+    /// for the settings to replace or delete; null, as a plain binding shows, when there is no
+    /// such file or it is not a picture.
     /// </summary>
     public class ImagePathConverter : IValueConverter
     {
@@ -18,10 +19,17 @@ namespace Launcher.Views.Converters
             if (string.IsNullOrEmpty(path) || !File.Exists(path)) return null;
 
             var image = new BitmapImage();
-            image.BeginInit();
-            image.CacheOption = BitmapCacheOption.OnLoad;
-            image.StreamSource = new MemoryStream(File.ReadAllBytes(path));
-            image.EndInit();
+            try
+            {
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.StreamSource = new MemoryStream(File.ReadAllBytes(path));
+                image.EndInit();
+            }
+            catch (Exception)
+            {
+                return null;
+            }
             return image;
         }
 
