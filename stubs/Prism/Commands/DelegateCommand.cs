@@ -1,47 +1,24 @@
 // Stand-in for Prism's commands: written from the launcher's calls only.
 using System;
-using System.Windows.Input;
 
 namespace Prism.Commands
 {
     /// <summary>
-    /// A command that runs a parameterless action and can always execute.
+    /// A command that runs a parameterless action and can always execute; the parameter is
+    /// ignored.
     /// </summary>
-    public class DelegateCommand : ICommand
+    public class DelegateCommand : DelegateCommand<object>
     {
-        private readonly Action _execute;
-
         /// <summary>
         /// Creates a command that runs <paramref name="execute"/> when executed.
         /// </summary>
         public DelegateCommand(Action execute)
+            : base(parameter => execute())
         {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-        }
-
-        /// <summary>
-        /// Never raised: the command can always execute.
-        /// </summary>
-        public event EventHandler CanExecuteChanged
-        {
-            add { }
-            remove { }
-        }
-
-        /// <summary>
-        /// Always true.
-        /// </summary>
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        /// <summary>
-        /// Runs the action; the parameter is ignored.
-        /// </summary>
-        public void Execute(object parameter)
-        {
-            _execute();
+            if (execute == null)
+            {
+                throw new ArgumentNullException(nameof(execute));
+            }
         }
     }
 }
