@@ -71,12 +71,16 @@ namespace Launcher.Tests
         {
             SetLanguages(ELanguage.FR, ELanguage.ES, ELanguage.EN);
             var screen = new InterfaceScreenViewModel();
+            screen.GetData();
 
             screen.LanguageTouchedCommand.Execute(ELanguage.FR);
 
             Assert.Equal(new List<ELanguage> { ELanguage.ES, ELanguage.EN }, GlobalSettings.Instance.AvailableLanguages);
             Assert.Equal(ELanguage.ES, GlobalSettings.Instance.CurrentLanguage);
             Assert.Equal("Guardar", Resources.Label_Save);
+            // Closing the page keeps a language that is still available.
+            screen.Close();
+            Assert.Equal(ELanguage.ES, GlobalSettings.Instance.CurrentLanguage);
         }
 
         /// <summary>

@@ -126,6 +126,9 @@ namespace Launcher.ViewModels.MainScreens
                     GlobalSettings.Instance.CurrentLanguage = GlobalSettings.Instance.AvailableLanguages.Count > 0 ?
                         GlobalSettings.Instance.AvailableLanguages[0] : (ELanguage)0;
                 }
+                // Close applies DefaultLanguage, so it must not keep the removed language.
+                if (lang == DefaultLanguage)
+                    DefaultLanguage = GlobalSettings.Instance.CurrentLanguage;
             }
             else
             {
