@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using Norbezo.ViewModels;
@@ -63,6 +64,8 @@ namespace Launcher.ViewModels
             {
                 var splitter = appPath.Split('%', '%');
                 var path = splitter[1];
+                // A variable that is not set names no folder: nothing is started.
+                if (Environment.GetEnvironmentVariable(path) == null) { CloseApp(); return; }
                 var directory = new DirectoryInfo(Environment.GetEnvironmentVariable(path));
                 var root = directory.FullName;
                 appPath = root + splitter[2];
@@ -121,19 +124,19 @@ namespace Launcher.ViewModels
         }
 
         /// <summary>
-        /// Called both by the user and by Exited, which comes on a thread-pool thread; the handler
-        /// is unsubscribed and the process cleared so a second call does nothing here.
+        /// Called both by the user and by Exited, which comes on a thread-pool thread; the process
+        /// is taken and cleared at once, and the handler is unsubscribed before Kill, so only one
+        /// call closes it.
         /// </summary>
         public void CloseApp()
         {
-           
-            if (CurrentProcess != null)
+            var process = Interlocked.Exchange(ref CurrentProcess, null);
+            if (process != null)
             {
-                if (!CurrentProcess.HasExited)
-                    CurrentProcess.Kill();
-                CurrentProcess.Exited -= OnAppClosed;
-                CurrentProcess.Dispose();
-                CurrentProcess = null;
+                process.Exited -= OnAppClosed;
+                if (!process.HasExited)
+                    process.Kill();
+                process.Dispose();
                 OnApplicationClosed();
             }
 
