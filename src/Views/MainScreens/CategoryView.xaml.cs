@@ -20,7 +20,7 @@ namespace Launcher.Views.MainScreens
     {
         /// <summary>
         /// Written by LauncherView on every drag step: true once the drag has passed
-        /// App.TapTolerance on both axes. Cleared here when a drag starts.
+        /// App.TapTolerance on either axis. Cleared here when a drag starts.
         /// </summary>
         public bool _hasMoved;
 

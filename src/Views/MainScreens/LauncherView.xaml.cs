@@ -224,7 +224,7 @@ namespace Launcher.Views.MainScreens
 				return;
 			}
 			// Debounce cumulative manipulations: ignore if they are too small
-			if (Math.Abs(e.CumulativeManipulation.Translation.X) > App.TapTolerance && Math.Abs(e.CumulativeManipulation.Translation.Y) > App.TapTolerance)
+			if (Math.Abs(e.CumulativeManipulation.Translation.X) > App.TapTolerance || Math.Abs(e.CumulativeManipulation.Translation.Y) > App.TapTolerance)
 			{
 				if (_currentCategory != null)
 					_currentCategory._hasMoved = true;
@@ -439,10 +439,10 @@ namespace Launcher.Views.MainScreens
 		{
 			var threshold = _offset/4d;
 
-			// Any residual movement snaps. Past a quarter step it goes to the neighbour, otherwise
-			// back to the current index. ScrollToIndex clamps, so at the ends the list returns to
-			// where it was.
-			if (Math.Abs(_translate.X - _originTranslate) > 0.1 || Math.Abs(_translate.Y - _originTranslate) > 0.1)
+			// Any residual movement along the mode's axis snaps. Past a quarter step it goes to the
+			// neighbour, otherwise back to the current index. ScrollToIndex clamps, so at the ends the
+			// list returns to where it was.
+			if (Math.Abs((VisualProperties.Instance.VisualState == EVisualState.Grid ? _translate.X : _translate.Y) - _originTranslate) > 0.1)
 			{
 				if (ViewModel.Categories != null && ViewModel.CurrentCategory != null)
 				{
