@@ -106,8 +106,8 @@ namespace Launcher.ViewModels.MainScreens
 
             });
             
-            // The continuation runs even if the task faults, so the success popup and close
-            // request are shown regardless of the outcome.
+            // The continuation runs even if the task faults: the popup then shows the failure,
+            // and the close request reloads what is on disk.
             task.ContinueWith(param0 => {
 
                 // Popup subscribers and the close handler touch bound properties, so they must run
@@ -118,7 +118,7 @@ namespace Launcher.ViewModels.MainScreens
                     {
                         ActiveTime = 3,
                         Background = (SolidColorBrush)new BrushConverter().ConvertFrom("#99FFFFFF"),
-                        Message = Resources.AppSave_Success
+                        Message = param0.IsFaulted ? param0.Exception.GetBaseException().Message : Resources.AppSave_Success
                     });
 
                     OnCloseSettingRequested();
