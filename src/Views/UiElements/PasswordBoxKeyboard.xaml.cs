@@ -115,7 +115,9 @@ namespace Launcher.Views.UiElements
                 switch (specialKey)
                 {
                     case ESpecialKey.Shift:
+                        break;
                     case ESpecialKey.Space:
+                        text = " ";
                         break;
                     case ESpecialKey.Enter:
                         if (source != null)

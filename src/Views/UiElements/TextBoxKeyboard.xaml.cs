@@ -15,7 +15,19 @@ namespace Launcher.Views.UiElements
             InitializeComponent();
             GotKeyboardFocus += OnVmKeyboardFocus;
             LostKeyboardFocus += OnVmKeyboardFocusLost;
+            Loaded += OnLoaded;
             Unloaded += OnUnloaded;
+        }
+
+        /// <summary>
+        /// A box loaded again after unloading gets its focus handlers back.
+        /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
+        {
+            GotKeyboardFocus -= OnVmKeyboardFocus;
+            GotKeyboardFocus += OnVmKeyboardFocus;
+            LostKeyboardFocus -= OnVmKeyboardFocusLost;
+            LostKeyboardFocus += OnVmKeyboardFocusLost;
         }
         
         /// <summary>
