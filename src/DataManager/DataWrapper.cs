@@ -346,6 +346,7 @@ namespace Launcher.DataManager
             else
             {
                 var categoryViewModel = new CategoryViewModel();
+                categoryViewModel.Model.CategoryId = category;
                 categoryViewModel.Applications.Add(currentApplicationViewModel);
                 categoriesViewModel.Add(categoryViewModel);
             }

@@ -45,6 +45,7 @@ namespace Launcher.ViewModels
         private ICommand _validatePasswordCommand;
         public Action PasswordAction;
         private SolidColorBrush _popupBackground;
+        private DispatcherTimer _popupTimer;
 
         public IRegion CurrentRegion
         {
@@ -300,10 +301,12 @@ namespace Launcher.ViewModels
             PopupMessage = obj.Message;
             PopupBackground = obj.Background;
             // An ActiveTime of zero or less leaves the popup open until something else closes it;
-            // a positive value closes it after that many seconds.
+            // a positive value closes it after that many seconds. An earlier popup's timer no
+            // longer closes this one.
+            _popupTimer?.Stop();
             if (obj.ActiveTime > 0)
             {
-                var timer = new DispatcherTimer();
+                var timer = _popupTimer = new DispatcherTimer();
                 timer.Interval = new TimeSpan(0 , 0, 0, obj.ActiveTime);
                 timer.Tick += (sender, args) =>
                 {

@@ -149,9 +149,9 @@ namespace Launcher.ViewModels.MainScreens
 			if (CurrentCategory.Applications.Count < DataWrapper.LauncherRights.RightDetail.ProgramLimit)
 			{
 				var lApplication = new ApplicationViewModel();
-				// The folder name is a timestamp to the second, for example 20240131142305. Two
-				// programs added within the same second get the same name.
-				lApplication.Model.NameFolder = System.DateTime.Now.ToString("yyyyMMddHHmmss");
+				// The folder name is a timestamp to the millisecond, for example 20240131142305123,
+				// so two programs added within the same second get different names.
+				lApplication.Model.NameFolder = System.DateTime.Now.ToString("yyyyMMddHHmmssfff");
 				CurrentCategory.Applications.Add(lApplication);
 				lApplication.Initialize();
 			}
@@ -198,7 +198,7 @@ namespace Launcher.ViewModels.MainScreens
 		private void OnAddCategory()
 		{
 			// Above the category limit from the licence, nothing is added. The category id is a
-			// timestamp to the second, like the program folder names.
+			// timestamp to the millisecond, like the program folder names.
 			if (Categories.Count < DataWrapper.LauncherRights.RightDetail.CategoryLimit)
 			{
 				if (string.IsNullOrEmpty(NewCategoryName))
@@ -207,7 +207,7 @@ namespace Launcher.ViewModels.MainScreens
 					NewCategoryName = Resources.NewCat_Name;
 				}
 				var cat = new CategoryViewModel();
-				cat.Model.CategoryId = System.DateTime.Now.ToString("yyyyMMddHHmmss");
+				cat.Model.CategoryId = System.DateTime.Now.ToString("yyyyMMddHHmmssfff");
 				cat.Model.Name = NewCategoryName;
 				cat.Initialize();
 				Categories.Add(cat);
