@@ -64,9 +64,10 @@ namespace Launcher.ViewModels
             {
                 var splitter = appPath.Split('%', '%');
                 var path = splitter[1];
+                var variable = Environment.GetEnvironmentVariable(path);
                 // A variable that is not set names no folder: nothing is started.
-                if (Environment.GetEnvironmentVariable(path) == null) { CloseApp(); return; }
-                var directory = new DirectoryInfo(Environment.GetEnvironmentVariable(path));
+                if (variable == null) { CloseApp(); return; }
+                var directory = new DirectoryInfo(variable);
                 var root = directory.FullName;
                 appPath = root + splitter[2];
             }
