@@ -598,6 +598,11 @@ namespace Launcher.DataManager
             {
                 target = GetLnkTarget(appPath);
             }
+            else if (appPath == "")
+            {
+                // A program whose file was gone at load keeps its empty path until one is chosen.
+                target = "";
+            }
             else
             {
                 target = FileVersionInfo.GetVersionInfo(appPath).ProductName;
@@ -714,7 +719,7 @@ namespace Launcher.DataManager
                         File.Copy(applicationModel.PictureLinePath, Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationModel.NameFolder + "\\image_l" + Path.GetExtension(applicationModel.PictureLinePath));
                     }
                 }
-                else
+                else if (applicationModel.PictureLinePath != null)
                 {
                     File.Copy(applicationModel.PictureLinePath, Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationModel.NameFolder + "\\image_l" + Path.GetExtension(applicationModel.PictureLinePath));
                 }
@@ -896,6 +901,7 @@ namespace Launcher.DataManager
             catch (Exception ex)
             {
                 LogManager.GetCurrentClassLogger().Error(ex);
+                throw;
             }
 
             //Logo & background

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Launcher.DataManager;
@@ -59,6 +60,20 @@ namespace Launcher.Tests
 
             Assert.Equal(new[] { "poker", "chess" }, ProgramFolders(DataWrapper.CategoryViewModels[0]));
             Assert.Equal(new[] { 0, 1 }, DataWrapper.CategoryViewModels[0].Applications.Select(a => a.Model.Order));
+        }
+
+        [Fact]
+        public void SaveConfiguration_ConfigNotWritable_Fails()
+        {
+            Save(NewCategory("games", "Games", "Jeux", NewProgram("chess", "Chess", "Echecs")));
+
+            // Settings not written must not pass for saved: the settings' close shows the failure.
+            // The tests run as root, whom no file right stops: a folder in its place keeps
+            // config.xml from being written.
+            File.Delete(Path.Combine(DataFolder, "config.xml"));
+            Directory.CreateDirectory(Path.Combine(DataFolder, "config.xml"));
+
+            Assert.Throws<UnauthorizedAccessException>(() => DataWrapper.SaveConfiguration());
         }
     }
 }

@@ -75,6 +75,15 @@ namespace Launcher.Tests
             Assert.Equal("Chess", loaded.Name);
             Assert.Equal("", loaded.AppPath);
             Assert.Equal("", loaded.ProductName);
+
+            // Saved again (with a new picture outside the data folder, see CloseSettingsTests),
+            // the program keeps its texts and its empty path.
+            loaded.PictureLinePath = TempFile("chess_new.png");
+            DataWrapper.SaveConfiguration();
+            DataWrapper.LoadConfiguration();
+            loaded = Assert.Single(Assert.Single(DataWrapper.CategoryViewModels).Applications).Model;
+            Assert.Equal("Chess", loaded.Name);
+            Assert.Equal("", loaded.AppPath);
         }
 
         private static void AssertDefaults()
