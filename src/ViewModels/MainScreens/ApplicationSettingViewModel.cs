@@ -115,7 +115,7 @@ namespace Launcher.ViewModels.MainScreens
 
 		private void OnDeleteAll()
 		{
-			if (LauncherMessageBox.Show(Resources.MessageBox_Categorie, Resources.MessageBox_Title, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+			if (CurrentCategory != null && LauncherMessageBox.Show(Resources.MessageBox_Categorie, Resources.MessageBox_Title, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
 			{
 				// Each program is removed through the data layer and then disposed. The loop
 				// always takes index 0 and relies on DeleteApplication removing that item from the
@@ -145,8 +145,8 @@ namespace Launcher.ViewModels.MainScreens
 		private void OnAddApplication()
 		{
 			// The program limit comes from the licence rights, which must already be set. Above
-			// the limit the click only clears keyboard focus.
-			if (CurrentCategory.Applications.Count < DataWrapper.LauncherRights.RightDetail.ProgramLimit)
+			// the limit, or with no category left, the click only clears keyboard focus.
+			if (CurrentCategory != null && CurrentCategory.Applications.Count < DataWrapper.LauncherRights.RightDetail.ProgramLimit)
 			{
 				var lApplication = new ApplicationViewModel();
 				// The folder name is a timestamp to the millisecond, for example 20240131142305123,

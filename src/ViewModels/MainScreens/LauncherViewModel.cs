@@ -83,7 +83,7 @@ namespace Launcher.ViewModels.MainScreens
         {
             if (VisualProperties.Instance.VisualState == EVisualState.Line)
             {
-                CurrentCategory.OnApplicationNavigation(obj.Value);
+                CurrentCategory?.OnApplicationNavigation(obj.Value);
             }
             else
             {
