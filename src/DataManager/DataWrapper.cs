@@ -189,7 +189,7 @@ namespace Launcher.DataManager
                 GlobalSettings.Instance.IdleTimer = 90;
                 GlobalSettings.Instance.AvailableLanguages.Add(ELanguage.EN);
                 GlobalSettings.Instance.CurrentLanguage = ELanguage.EN;
-                WriteGlobablSettings();
+                WriteGlobalSettings();
                 CategoryViewModels = categoriesViewModel;
                 return;
             }
@@ -206,20 +206,20 @@ namespace Launcher.DataManager
 
             // load logo and background
             var files = Directory.GetFiles(dataFolderpath);
-            string lPath = null;
-            string bPath = null;
+            string logoPath = null;
+            string backgroundPath = null;
             foreach (var f in files)
             {
                 if (Path.GetFileNameWithoutExtension(f) == LogoNamePath)
                 {
                     if (f.ToLower().EndsWith(".bmp") || f.ToLower().EndsWith(".jpg") || f.ToLower().EndsWith(".jpeg") || f.ToLower().EndsWith(".png"))
                     {
-                        lPath = f;
+                        logoPath = f;
                         break;
                     }
                 }
             }
-            GlobalSettings.Instance.LogoPath = lPath;
+            GlobalSettings.Instance.LogoPath = logoPath;
 
             foreach (var f in files)
             {
@@ -227,12 +227,12 @@ namespace Launcher.DataManager
                 {
                     if (f.ToLower().EndsWith(".bmp") || f.ToLower().EndsWith(".jpg") || f.ToLower().EndsWith(".jpeg") || f.ToLower().EndsWith(".png"))
                     {
-                        bPath = f;
+                        backgroundPath = f;
                         break;
                     }
                 }
             }
-            GlobalSettings.Instance.BackgroundPath = bPath;
+            GlobalSettings.Instance.BackgroundPath = backgroundPath;
 
             var listDirectory = Directory.GetDirectories(dataFolderpath);
             for (var i = 0; i < listDirectory.Length; i++)
@@ -250,21 +250,21 @@ namespace Launcher.DataManager
                     var currentApplicationModel = GetApplicationDatas(xElement);
 
                     //Line
-                    var pictureG = Directory.GetFiles(listDirectory[i]).FirstOrDefault(f => f.ToLower().EndsWith("image_l.jpg") || f.ToLower().EndsWith("image_l.png") || f.ToLower().EndsWith("image_l.bmp") || f.ToLower().EndsWith("image_l.jpeg"));
-                    if (pictureG != null)
+                    var pictureLine = Directory.GetFiles(listDirectory[i]).FirstOrDefault(f => f.ToLower().EndsWith("image_l.jpg") || f.ToLower().EndsWith("image_l.png") || f.ToLower().EndsWith("image_l.bmp") || f.ToLower().EndsWith("image_l.jpeg"));
+                    if (pictureLine != null)
                     {
-                        currentApplicationModel.PictureLinePath = pictureG;
+                        currentApplicationModel.PictureLinePath = pictureLine;
                     }
 
                     //Grid
-                    var picture = Directory.GetFiles(listDirectory[i]).FirstOrDefault(f => f.ToLower().EndsWith("image_g.jpg") || f.ToLower().EndsWith("image_g.png") || f.ToLower().EndsWith("image_g.bmp") || f.ToLower().EndsWith("image_g.jpeg"));
-                    if (picture != null)
+                    var pictureGrid = Directory.GetFiles(listDirectory[i]).FirstOrDefault(f => f.ToLower().EndsWith("image_g.jpg") || f.ToLower().EndsWith("image_g.png") || f.ToLower().EndsWith("image_g.bmp") || f.ToLower().EndsWith("image_g.jpeg"));
+                    if (pictureGrid != null)
                     {
-                        currentApplicationModel.PictureGridPath = picture;
+                        currentApplicationModel.PictureGridPath = pictureGrid;
                     }
                     else
                     {
-                        currentApplicationModel.PictureGridPath = pictureG;
+                        currentApplicationModel.PictureGridPath = pictureLine;
                     }
 
                     currentApplicationModel.NameFolder = Path.GetFileName(listDirectory[i]);
@@ -367,16 +367,16 @@ namespace Launcher.DataManager
 
             GetNames(currentApplicationModel, xElement);
 
-            bool isCategoryBellabex;
-            GetXmlTagValue(xElement, IsBellabexTag, out isCategoryBellabex);
-            currentApplicationModel.IsDymension = isCategoryBellabex;
+            bool isBellabex;
+            GetXmlTagValue(xElement, IsBellabexTag, out isBellabex);
+            currentApplicationModel.IsDymension = isBellabex;
 
             currentApplicationModel.IsOmnitapps = GetSettingValue(xElement, IsOmnitappsTag, false);
 
             currentApplicationModel.Order = Convert.ToInt32(GetSettingValue(xElement, OrderAppTag, "0"));
 
-            var appPath = xElement.Descendants(LinkTag);
-            var elements = appPath as IList<XElement> ?? appPath.ToList();
+            var links = xElement.Descendants(LinkTag);
+            var elements = links as IList<XElement> ?? links.ToList();
             if (elements.Any())
             {
                 var currentAppPath = elements.Descendants(AppPathTag).ToList()[0].Value;
@@ -396,8 +396,8 @@ namespace Launcher.DataManager
 
             if (currentApplicationModel.IsOmnitapps)
             {
-                var configurationName = xElement.Descendants(IsOmnitappsTag);
-                var isOmnitappsElements = configurationName as IList<XElement> ?? configurationName.ToList();
+                var omnitapps = xElement.Descendants(IsOmnitappsTag);
+                var isOmnitappsElements = omnitapps as IList<XElement> ?? omnitapps.ToList();
                 if (isOmnitappsElements.Any())
                 {
                     currentApplicationModel.OmnitappsConfigurationName = Utils.DecryptString(isOmnitappsElements.Descendants(ConfigurationNameTag).ToList()[0].Value, "=");
@@ -450,8 +450,8 @@ namespace Launcher.DataManager
                 var path = new DirectoryInfo(Environment.GetEnvironmentVariable(balise)).FullName;
                 appPath = path + tabappPath[2];
             }
-                var v = FileVersionInfo.GetVersionInfo(appPath);
-                if (v != null)
+                var versionInfo = FileVersionInfo.GetVersionInfo(appPath);
+                if (versionInfo != null)
                 {
                     return true;
                 }
@@ -482,11 +482,11 @@ namespace Launcher.DataManager
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    bool isClosable;
-                    var parsedClosable = bool.TryParse(Utils.DecryptString(value, "="), out isClosable);
-                    if (parsedClosable)
+                    bool parsedValue;
+                    var isParsed = bool.TryParse(Utils.DecryptString(value, "="), out parsedValue);
+                    if (isParsed)
                     {
-                        return isClosable;
+                        return parsedValue;
                     }
                     return true;
                 }
@@ -568,7 +568,7 @@ namespace Launcher.DataManager
                     //Default language
                     GlobalSettings.Instance.AvailableLanguages.Add(ELanguage.EN);
                     GlobalSettings.Instance.CurrentLanguage = ELanguage.EN;
-                    WriteGlobablSettings();
+                    WriteGlobalSettings();
                 }
             }
         }
@@ -693,14 +693,14 @@ namespace Launcher.DataManager
 
                 if (applicationModel.PictureGridPath != null && File.Exists(applicationModel.PictureGridPath))
                 {
-                    var pre_file = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationModel.NameFolder + "\\").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == GridNamePath);
-                    if (pre_file != null)
+                    var gridFile = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationModel.NameFolder + "\\").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == GridNamePath);
+                    if (gridFile != null)
                     {
                         if (Path.GetDirectoryName(applicationModel.PictureGridPath) + "\\" !=
                             Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + PathDataFolder +
                             applicationModel.NameFolder + "\\")
                         {
-                            File.Delete(pre_file);
+                            File.Delete(gridFile);
                             File.Copy(applicationModel.PictureGridPath, Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationModel.NameFolder + "\\image_g" + Path.GetExtension(applicationModel.PictureGridPath));
                         }
                     }
@@ -710,12 +710,12 @@ namespace Launcher.DataManager
                     }
                 }
 
-                var file = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationModel.NameFolder + "\\").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == LineNamePath);
-                if (file != null)
+                var lineFile = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationModel.NameFolder + "\\").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == LineNamePath);
+                if (lineFile != null)
                 {
                     if (Path.GetDirectoryName(applicationModel.PictureLinePath) + "\\" != Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + PathDataFolder + applicationModel.NameFolder + "\\")
                     {
-                        File.Delete(file);
+                        File.Delete(lineFile);
                         File.Copy(applicationModel.PictureLinePath, Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\\\Bellabex\\LauncherV2\\" + applicationModel.NameFolder + "\\image_l" + Path.GetExtension(applicationModel.PictureLinePath));
                     }
                 }
@@ -811,7 +811,7 @@ namespace Launcher.DataManager
                 }
             }
             SaveCategories();
-            WriteGlobablSettings();
+            WriteGlobalSettings();
         }
 
         private static void SaveCategories()
@@ -846,7 +846,7 @@ namespace Launcher.DataManager
             }
         }
 
-        public static void WriteGlobablSettings()
+        public static void WriteGlobalSettings()
         {
             //Settings file
             var global = new XElement(SettingsTag, new XElement(PasswordTag, Convert.ToBase64String(GlobalSettings.Instance.Password)));
