@@ -63,8 +63,8 @@ namespace Launcher.ViewModels
             if (appPath.Contains("%"))
             {
                 var splitter = appPath.Split('%', '%');
-                var path = splitter[1];
-                var variable = Environment.GetEnvironmentVariable(path);
+                var variableName = splitter[1];
+                var variable = Environment.GetEnvironmentVariable(variableName);
                 // A variable that is not set names no folder: nothing is started.
                 if (variable == null) { CloseApp(); return; }
                 var directory = new DirectoryInfo(variable);

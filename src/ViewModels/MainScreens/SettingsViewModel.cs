@@ -90,10 +90,10 @@ namespace Launcher.ViewModels.MainScreens
                     region.Close();
 
                 DataWrapper.SaveConfiguration();
-                var cat = DataWrapper.CategoryViewModels;
-                Parallel.For(0, cat.Count, index =>
+                var categories = DataWrapper.CategoryViewModels;
+                Parallel.For(0, categories.Count, index =>
                 {
-                    var category = cat[index];
+                    var category = categories[index];
                     foreach (var application in category.Applications)
                         application.Dispose();
                     category.Dispose();
@@ -102,13 +102,13 @@ namespace Launcher.ViewModels.MainScreens
 
                 // Cleared after disposal so the shell's reload on close starts from an empty
                 // category list.
-                cat.Clear();
+                categories.Clear();
 
             });
             
             // The continuation runs even if the task faults: the popup then shows the failure,
             // and the close request reloads what is on disk.
-            task.ContinueWith(param0 => {
+            task.ContinueWith(saveTask => {
 
                 // Popup subscribers and the close handler touch bound properties, so they must run
                 // on the UI thread.
@@ -118,7 +118,7 @@ namespace Launcher.ViewModels.MainScreens
                     {
                         ActiveTime = 3,
                         Background = (SolidColorBrush)new BrushConverter().ConvertFrom("#99FFFFFF"),
-                        Message = param0.IsFaulted ? param0.Exception.GetBaseException().Message : Resources.AppSave_Success
+                        Message = saveTask.IsFaulted ? saveTask.Exception.GetBaseException().Message : Resources.AppSave_Success
                     });
 
                     OnCloseSettingRequested();

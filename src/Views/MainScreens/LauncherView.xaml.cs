@@ -60,7 +60,7 @@ namespace Launcher.Views.MainScreens
 			// Set once now so the header is filled before the first one-second tick.
 			DateText.Text = DateTime.Now.ToString("HH:mm");
 			_dateTimer = new DispatcherTimer();
-			_dateTimer.Tick += Callback;
+			_dateTimer.Tick += DateTimerOnTick;
 			_dateTimer.Interval = new TimeSpan(0, 0, 0, 1);
 			_dateTimer.Start();
 			// Render priority runs ahead of Loaded, so Load finishes before the Loaded callback
@@ -125,7 +125,7 @@ namespace Launcher.Views.MainScreens
 			ScrollToIndex(toIndex);
 		}
 
-		private void Callback(object sender, EventArgs eventArgs)
+		private void DateTimerOnTick(object sender, EventArgs eventArgs)
 		{
 			DateText.Text = DateTime.Now.ToString("HH:mm");
 		}
@@ -664,7 +664,7 @@ namespace Launcher.Views.MainScreens
 					if (_dateTimer != null)
 					{
 						_dateTimer.Stop();
-						_dateTimer.Tick -= Callback;
+						_dateTimer.Tick -= DateTimerOnTick;
 					}
 					_dateTimer = null;
 				});
