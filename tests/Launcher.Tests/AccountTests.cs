@@ -8,7 +8,7 @@ using LicenceFiles = Bellabex.LicenseCheck.Utils;
 namespace Launcher.Tests
 {
     /// <summary>
-    /// Job 8: the account screen against the licence stand-in, which refuses everything
+    /// The account screen against the licence stand-in, which refuses everything
     /// (error 2, "invalid licence").
     /// </summary>
     [Collection("Launcher data")]

@@ -8,7 +8,7 @@ using Xunit;
 namespace Launcher.Tests
 {
     /// <summary>
-    /// Job 11: closing the settings saves everything, and the next start reads it back.
+    /// Closing the settings saves everything, and the next start reads it back.
     /// </summary>
     [Collection("Launcher data")]
     public class CloseSettingsTests : TestBase

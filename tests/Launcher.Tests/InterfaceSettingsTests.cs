@@ -10,7 +10,7 @@ using Xunit;
 namespace Launcher.Tests
 {
     /// <summary>
-    /// Job 7: the password change checks and the available languages.
+    /// The password change checks and the available languages.
     /// </summary>
     [Collection("Launcher data")]
     public class InterfaceSettingsTests : TestBase

@@ -9,7 +9,7 @@ using Xunit;
 namespace Launcher.Tests
 {
     /// <summary>
-    /// Job 13: switching the language changes the texts and the names shown.
+    /// Switching the language changes the texts and the names shown.
     /// </summary>
     [Collection("Launcher data")]
     public class LanguageTests : TestBase

@@ -8,7 +8,7 @@ using Xunit;
 namespace Launcher.Tests
 {
     /// <summary>
-    /// Job 5: the menu raises the chosen action and closes.
+    /// The menu raises the chosen action and closes.
     /// </summary>
     [Collection("Launcher data")]
     public class MenuTests

@@ -10,7 +10,7 @@ using Xunit;
 namespace Launcher.Tests
 {
     /// <summary>
-    /// Jobs 9 and 10: editing, checking and deleting programs and categories.
+    /// Editing, checking and deleting programs and categories.
     /// </summary>
     [Collection("Launcher data")]
     public class ProgramAndCategoryTests : TestBase

@@ -9,7 +9,7 @@ using Xunit;
 namespace Launcher.Tests
 {
     /// <summary>
-    /// Job 1: the start reads the data folder.
+    /// The start reads the data folder.
     /// </summary>
     [Collection("Launcher data")]
     public class StartTests : TestBase
