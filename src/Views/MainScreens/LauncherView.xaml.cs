@@ -23,7 +23,7 @@ using Timer = System.Threading.Timer;
 namespace Launcher.Views.MainScreens
 {
 	/// <summary>
-	/// LauncherView.xaml的交互逻辑
+	/// Interaction logic for LauncherView.xaml
 	/// </summary>
 	public partial class LauncherView : UserControl, IDisposable
 	{
